@@ -7,7 +7,7 @@ namespace KSoResolBD
 	[Guid("C2C12DF0-A834-43A0-B9F1-4FA1C1BCC25A")]
 	public interface IKSoResol
 	{
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

@@ -22,7 +22,7 @@ namespace KSoResolBD
 
         object g_data_in, g_data_out;
         
-        string g_Txterror,g_valueA,g_valueB;
+        string g_Txterror,g_host,g_port;
 
         public KSoResol()
         {
@@ -30,7 +30,7 @@ namespace KSoResolBD
 
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -553,12 +553,12 @@ namespace KSoResolBD
 
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
                 ServiceWrapper<ServiceReference.IKSoResolWCF> myService =
-                    new ServiceWrapper<KSoResolBD.ServiceReference.IKSoResolWCF>(valueA, valueB);
+                    new ServiceWrapper<ServiceReference.IKSoResolWCF>(host, port);
                 com = myService.Channel;
 
         }
