@@ -48,7 +48,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -96,7 +96,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -136,7 +136,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -161,7 +161,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -186,7 +186,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -213,7 +213,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -239,7 +239,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -277,7 +277,7 @@ namespace KSoResolBD
             catch (FaultException e)
             {
                
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -293,7 +293,7 @@ namespace KSoResolBD
             }
             catch (Exception e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
         }
 
@@ -319,7 +319,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -349,7 +349,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -377,7 +377,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -408,7 +408,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -437,7 +437,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -466,7 +466,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
@@ -498,7 +498,7 @@ namespace KSoResolBD
             }
             catch (FaultException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (CommunicationException e)
             {
