@@ -432,8 +432,7 @@ namespace KSoResolBD
             try
             {
                 Object[] arrObj = (Object[])pDataIN;
-                int result = com.GenerarRMT(arrObj);
-                return result;
+                return com.GenerarRMT(arrObj);
             }
             catch (FaultException e)
             {
@@ -503,19 +502,19 @@ namespace KSoResolBD
             catch (CommunicationException e)
             {
                 InicializaServer();
-                Object[] arrObj1 = (Object[])pDataIN;
-                Object[] objs1;
-                int result = com.EjecutarSQL(arrObj1, out objs1, out pStError);
-                pDataOUT = objs1;
+                Object[] arrObj = (Object[])pDataIN;
+                Object[] objs;
+                int result = com.EjecutarSQL(arrObj, out objs, out pStError);
+                pDataOUT = objs;
                 return result;
             }
             catch (TimeoutException e)
             {
                 InicializaServer();
-                Object[] arrObj2 = (Object[])pDataIN;
-                Object[] objs2;
-                int result = com.EjecutarSQL(arrObj2, out objs2, out pStError);
-                pDataOUT = objs2;
+                Object[] arrObj = (Object[])pDataIN;
+                Object[] objs;
+                int result = com.EjecutarSQL(arrObj, out objs, out pStError);
+                pDataOUT = objs;
                 return result;
             }
             catch (Exception e)
